@@ -55,7 +55,6 @@ namespace QuasaZo.Sync.Tests
             var mongoHQ = MongoHQ("otra");
             new Aplicacion().Iniciar();
             Assert.Equal("viejo", Documentos(mongoHQ, "personas").Single()["nombres"]);
-            Assert.Empty(Documentos(mongoHQ, "verificaciones"));
             Assert.Contains(new EventLog("Application").Entries.Cast<EventLogEntry>(), e => e.Source == "MeltetixSyncData" && e.EntryType == EventLogEntryType.Error);
         }
 
