@@ -26,7 +26,7 @@ namespace QuasaZo.Sync
         {
             EventLog.WriteEntry("MeltetixSyncData", "RestaurarDumpMongoHQ", EventLogEntryType.Information);
             string aux = @"cd \Program Files\MongoDB 2.6 Standard\bin" +
-                         @" & mongorestore.exe --host kahana.mongohq.com --port 10077 -db finger -u dev -p <password> C:\meltetix\sync\finger";
+                         @" & mongorestore.exe --host kahana.mongohq.com --port 10077 --db finger -u dev -p <password> C:\meltetix\sync\finger";
             ExecuteCommandSync(aux);
         }
 
