@@ -96,13 +96,16 @@ namespace QuasaZo.Sync
                                             UseShellExecute = false,
                                             CreateNoWindow = true
                                         };
-                var proc = new Process {StartInfo = procStartInfo};
-                proc.Start();
-                var result = proc.StandardOutput.ReadToEnd();
-                Console.WriteLine(result);
+                using (var proc = new Process {StartInfo = procStartInfo})
+                {
+                    proc.Start();
+                    var result = proc.StandardOutput.ReadToEnd();
+                    Console.WriteLine(result);
+                }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                EventLog.WriteEntry("MeltetixSyncData", ex.Message, EventLogEntryType.Error);
             }
         }
 
