@@ -25,9 +25,8 @@ namespace QuasaZo.Sync
         private void RestaurarDumpMongoHQ()
         {
             EventLog.WriteEntry("MeltetixSyncData", "RestaurarDumpMongoHQ", EventLogEntryType.Information);
-            string aux = @"cd \Program Files\MongoDB 2.6 Standard\bin" +
-                         @" & mongorestore.exe --host kahana.mongohq.com --port 10077 --db finger -u dev -p <password> C:\meltetix\sync\finger";
-            ExecuteCommandSync(aux);
+            ExecuteCommandSync(@"cd \Program Files\MongoDB 2.6 Standard\bin" +
+                               @" & mongorestore.exe --host kahana.mongohq.com --port 10077 --db finger -u dev -p <password> C:\meltetix\sync\finger");
         }
 
         public void OnTimer(object sender, ElapsedEventArgs args)
@@ -80,10 +79,8 @@ namespace QuasaZo.Sync
         private void ObtenerDump(string p)
         {
             EventLog.WriteEntry("MeltetixSyncData", "ObtenerDump", EventLogEntryType.Information);
-            var aux = @"cd \Program Files\MongoDB 2.6 Standard\bin & mongodump.exe -d finger -c verificaciones -o C:\meltetix\sync";
-            ExecuteCommandSync(aux);
-            aux = @"cd \Program Files\MongoDB 2.6 Standard\bin & mongodump.exe -d finger -c personas -o C:\meltetix\sync";
-            ExecuteCommandSync(aux);        
+            ExecuteCommandSync(@"cd \Program Files\MongoDB 2.6 Standard\bin & mongodump.exe -d finger -c verificaciones -o C:\meltetix\sync");
+            ExecuteCommandSync(@"cd \Program Files\MongoDB 2.6 Standard\bin & mongodump.exe -d finger -c personas -o C:\meltetix\sync");
         }
 
         private void ExecuteCommandSync(object command)
