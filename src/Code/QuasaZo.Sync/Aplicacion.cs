@@ -76,7 +76,7 @@ namespace QuasaZo.Sync
             
         }
 
-        private void ObtenerDump(string p)
+        private void ObtenerDump(string fecha)
         {
             EventLog.WriteEntry("MeltetixSyncData", "ObtenerDump", EventLogEntryType.Information);
             ExecuteCommandSync(@"cd \Program Files\MongoDB 2.6 Standard\bin & mongodump.exe -d finger -c verificaciones -o C:\meltetix\sync");
